@@ -105,3 +105,17 @@ public class Atividades : UniversalGameManager
     }
     #endregion
 }
+public enum Activities{
+    Pescar,
+    Nadar,
+    Surfar,
+    Mergulhar,
+    Velejar,
+    Remar,
+    Apanhar_Conchas,
+    Observar_Golfinhos,
+    Andar_de_Barco,
+    Fazer_Castelos,
+    Passear_na_Praia,
+    Jogar_na_Areia
+}

@@ -64,3 +64,9 @@ public class DuasEspecies : UniversalGameManager
 
 
 }
+public enum Species{
+    Algas,
+    Abrigo,
+    Corais,
+    Escudo
+}

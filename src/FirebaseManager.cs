@@ -663,7 +663,7 @@ public class FirebaseManager : MonoBehaviour
             userSchool = string.Empty;
         }
 
-        if (userCity != string.Empty && userSchool != string.Empty) // se a informação de cidade e escola não forem vazias faz get somente com a cidade e escola pré definida 
+        if (!string.IsNullOrEmpty(userCity) && !string.IsNullOrEmpty(userSchool)) // se a informação de cidade e escola não forem vazias faz get somente com a cidade e escola pré definida 
         {
             var DBTask = db.Child("Utilizadores").Child(userCity).Child(userSchool).GetValueAsync();
 

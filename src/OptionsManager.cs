@@ -176,3 +176,19 @@ public class OptionsManager : MonoBehaviour
         audioManager.PlayImported(currNarr);
     }
 }
+
+public enum Options
+{
+    Closed,
+    Main,
+    Sound,
+    Screen,
+    Help
+}
+
+public enum Helps
+{
+    Menu,
+    Login,
+    Register
+}

@@ -1,5 +1,5 @@
 /*
- * Finds which TextMeshPro link, if any, lies under the mouse pointer and reads its link ID.
+ * Finds which TextMeshPro link, if any, lies under the mouse pointer and opens its link ID.
  */
 using TMPro;
 using UnityEngine;
@@ -15,5 +15,6 @@ public class TMP_Links : MonoBehaviour
 
         var linkInfo = text.textInfo.linkInfo[linkIndex];
         var linkId = linkInfo.GetLinkID();
+        Application.OpenURL(linkId);
     }
 }
