@@ -170,11 +170,13 @@ public class Player
             if (isNew && (o.transform.parent == null || screen.ContainsKey(o.transform.parent.gameObject)))
                 sb.Append("+ ").Append(names[o]).AppendLine(state == "" ? "" : ": " + state);
             else if (isNew ? state != "" : before != state)
-                sb.Append(isNew ? "  " : "~ ").Append(names[o]).Append(": ").AppendLine(state);
+                sb.Append(isNew ? "  " : "~ ").Append(names[o]).Append(": ").AppendLine(state == "" ? "(vazio)" : state);
         }
         screen = now;
         return sb.ToString();
     }
+
+    static string ColorHex(Color32 c) => $"{c.r:X2}{c.g:X2}{c.b:X2}";
 
     static string State(GameObject o)
     {
@@ -184,6 +186,9 @@ public class Player
             if (c is TMP_Text t && !string.IsNullOrEmpty(t.text)) parts.Add("\"" + Regex.Replace(t.text, "<(?!sprite)[^>]*>", "") + "\"");
             if (c is TMP_InputField f) parts.Add("[" + f.text + "]" + (f.isFocused ? " (foco)" : ""));
             if (c is Image i && i.sprite) parts.Add("imagem " + i.sprite.name);
+            if (c is Image k && ColorHex(k.color) != "FFFFFF") parts.Add("cor #" + ColorHex(k.color));
+            if (c is Image m && m.fillAmount < 1) parts.Add("preenchida " + m.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+            if (c is Button) parts.Add("botão");
             if (c is Toggle g) parts.Add(g.isOn ? "(ligado)" : "(desligado)");
             if (c is Slider s) parts.Add("valor " + s.value.ToString(CultureInfo.InvariantCulture));
             if (c is Selectable sel && !sel.interactable) parts.Add("(desativado)");
