@@ -19,6 +19,8 @@ public class Player
     GameObject pointed;
     readonly Dictionary<GameObject, GameObject> over = new();
     Dictionary<GameObject, string> screen = new();
+    Dictionary<GameObject, Transform> places = new();
+    Dictionary<GameObject, string> labels = new();
 
     public const string Help = "click NAME | point NAME | type NAME TEXT | choose NAME INDEX | slide NAME VALUE | key KEY... | " +
         "drag NAME TARGET | drag NAME DX DY | wait SECONDS | confirm EMAIL";
@@ -161,9 +163,9 @@ public class Player
         foreach (var o in EngineHost.SceneObjects)
             if (o.activeInHierarchy) now[o] = State(o);
         var sb = new StringBuilder();
-        foreach (var o in screen.Keys.Where(o => !now.ContainsKey(o)))
-            if (!o || !o.activeSelf || o.transform.parent == null || !screen.ContainsKey(o.transform.parent.gameObject) || now.ContainsKey(o.transform.parent.gameObject))
-                sb.Append("- ").AppendLine(o ? names.GetValueOrDefault(o, o.name) : "(destruído)");
+        var gone = screen.Keys.Where(o => !now.ContainsKey(o)).ToHashSet();
+        foreach (var o in gone)
+            if (places[o] is null || !gone.Contains(places[o].gameObject)) sb.Append("- ").AppendLine(labels[o]);
         foreach (var (o, state) in now)
         {
             bool isNew = !screen.TryGetValue(o, out var before);
@@ -172,7 +174,11 @@ public class Player
             else if (isNew ? state != "" : before != state)
                 sb.Append(isNew ? "  " : "~ ").Append(names[o]).Append(": ").AppendLine(state == "" ? "(vazio)" : state);
         }
+        foreach (var o in now.Keys.Where(o => screen.ContainsKey(o) && places.GetValueOrDefault(o) != o.transform.parent))
+            sb.Append("~ ").Append(names[o]).Append(": em ").AppendLine(names.GetValueOrDefault(o.transform.parent.gameObject));
         screen = now;
+        places = now.Keys.ToDictionary(o => o, o => o.transform.parent);
+        labels = names;
         return sb.ToString();
     }
 

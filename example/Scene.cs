@@ -304,7 +304,8 @@ public static class Scene
 
     static T Game<T>(string name, string title, int page, Action<T, Transform> build) where T : UniversalGameManager
     {
-        var go = Obj(name + "Game", null, 0, 0, false);
+        // Ativo, como o BookManager o espera: instancia-o longe do ecrã e abre-o com OpenGame.
+        var go = Obj(name + "Game", null);
         var game = go.AddComponent<T>();
         game.title = title;
         game.description = "Joga " + title + " e aprende mais sobre o mar.";
@@ -313,9 +314,10 @@ public static class Scene
         game.help = "Ajuda de " + title + ".";
         game.helpNarration = Snd("ajuda_" + name);
         game.page = page;
-        game.quit = Btn(name + "Quit", go.transform, null);
-        var content = Obj(name + "Content", go.transform, 0, 0, false);
-        typeof(T).GetField("content")?.SetValue(game, content);
+        var field = typeof(T).GetField("content");
+        var content = field == null ? go : Obj(name + "Content", go.transform, 0, 0, false);
+        field?.SetValue(game, content);
+        game.quit = Btn(name + "Quit", content.transform, null);
         build?.Invoke(game, content.transform);
         EngineHost.MakeAsset(go);
         return game;
