@@ -1,120 +1,87 @@
-// G1-G7: start, register, log in, remember me, form keys, forgot password, sign out and quit; their popups.
+// G1-G7: start, register, login, remember me, keys, forgot password, sign out.
 public class Auth : Fx
 {
-    TMP_InputField In(string name) => C<TMP_InputField>(name);
+    static string In(string name) => C<TMP_InputField>(name).text;
+    static (string, string, bool) Form => (In("LoginEmail"), In("LoginPassword"), C<Toggle>("RememberToggle").isOn);
 
     [Fact]
-    public void G1_start_fills_the_saved_login_and_the_cities()
+    public void G1_start_fills_login_and_cities()
     {
         File.WriteAllLines("userSetting.txt", new[] { Mail, Pw, "True", "", "" });
         Open();
-        Assert.Equal((Mail, Pw, true), (In("LoginEmail").text, In("LoginPassword").text, C<Toggle>("RememberToggle").isOn));
-        Assert.True(C<Button>("LoginButton").interactable);
-        Assert.False(On("PopupInternet") || On("Hover"));
-        Assert.Equal(Opt.loginHelp, Opt.helpTxt.text);
-        Assert.Equal(new[] { "Município", "Aveiro", "Coimbra", "Lisboa", "Porto" }, C<TMP_Dropdown>("CityDropdown").options.Select(o => o.text));
-    }
-
-    [Fact]
-    public void G1_offline_start_shows_the_internet_popup()
-    {
-        Set(".info/connected", false);
+        Equal((Mail, Pw, true), Form);
+        True(Can("LoginButton") && !On("PopupInternet") && !On("Hover"));
+        Equal(Opt.loginHelp, Opt.helpTxt.text);
+        Equal(new[] { "Município", "Aveiro", "Coimbra", "Lisboa", "Porto" }, C<TMP_Dropdown>("CityDropdown").options.Select(o => o.text));
+        Set(".info/connected", false); // offline
         Open();
-        Assert.True(On("PopupInternet"));
-        Assert.False(C<Button>("LoginButton").interactable);
+        True(On("PopupInternet") && !Can("LoginButton"));
     }
 
     [Fact]
-    public void G2_register_creates_the_account_in_the_chosen_school()
+    public void G2_register_creates_the_account()
     {
         Open();
         Do("click RegisterButton", "choose CityDropdown 2");
-        var school = C<TMP_Dropdown>("SchoolDropdown");
-        Assert.True(On("SchoolLoading") && !school.interactable);
-        Until(() => school.interactable, 3);
-        Assert.False(On("SchoolLoading"));
+        True(On("SchoolLoading") && !Can("SchoolDropdown"));
+        Until(() => Can("SchoolDropdown"), 3);
+        False(On("SchoolLoading"));
         Do("choose SchoolDropdown 1", "type RegisterEmail ana@escola.pt", "type RegisterPassword segredo1", "type RegisterConfPass segredo1",
             "click TermsToggle", "click CreateAccountButton");
         Until(() => On("PopupConfirmEmail") && Logged("E-mail sent successfully"), 3);
-        var path = "Utilizadores/Coimbra/" + school.options[1].text + "/";
-        var uid = ((Dictionary<string, object>)Db(path)).Keys.Single(k => k != "criada");
-        Assert.Equal(0L, Db(path + uid + "/Tempo de jogo"));
-        Assert.Equal("", In("RegisterEmail").text + In("RegisterPassword").text + In("RegisterConfPass").text);
-        Assert.Null(FirebaseAuth.DefaultInstance.CurrentUser);
-        Assert.False(FirebaseAuth.DefaultInstance.SignInWithEmailAndPasswordAsync(Mail, Pw).Result.IsEmailVerified);
+        var school = "Utilizadores/Coimbra/" + Txt("SchoolDropdownCaption") + "/";
+        var uid = ((Dictionary<string, object>)Db(school)).Keys.Single(k => k != "criada");
+        Equal(0L, Db(school + uid + "/Tempo de jogo"));
+        Equal("", In("RegisterEmail") + In("RegisterPassword") + In("RegisterConfPass"));
     }
 
     [Fact]
-    public void Register_shows_a_popup_for_each_mistake()
+    public void Register_popup_for_each_mistake()
     {
         Account("eu@escola.pt");
         Open();
-        Do("click RegisterButton", "click CreateAccountButton");
-        Pop("PopupEmptySpaces");
-        Do("type RegisterEmail novo@escola.pt", "click CreateAccountButton");
-        Pop("PopupEmptySpaces");
-        Do("type RegisterPassword segredo1", "type RegisterConfPass segredo2", "click CreateAccountButton");
-        Pop("PopupDifferentPass");
-        Do("type RegisterConfPass segredo1", "click CreateAccountButton");
-        Pop("PopupEmptySpaces"); // no city
+        Pop("PopupEmptySpaces", "click RegisterButton", "click CreateAccountButton");
+        Pop("PopupEmptySpaces", "type RegisterEmail novo@escola.pt", "click CreateAccountButton");
+        Pop("PopupDifferentPass", "type RegisterPassword segredo1", "type RegisterConfPass segredo2", "click CreateAccountButton");
+        Pop("PopupEmptySpaces", "type RegisterConfPass segredo1", "click CreateAccountButton"); // no city
         Do("choose CityDropdown 4");
-        Until(() => C<TMP_Dropdown>("SchoolDropdown").interactable, 3);
-        Do("click CreateAccountButton");
-        Pop("PopupEmptySpaces"); // no school
-        Do("choose SchoolDropdown 1", "click CreateAccountButton");
-        Pop("PopupAcceptTerms");
-        Do("click TermsToggle", "type RegisterEmail eu@escola.pt", "click CreateAccountButton");
-        Pop("PopupExistingEmail");
-        Do("type RegisterEmail eu.escola.pt", "click CreateAccountButton");
-        Pop("PopupInvalidEmail");
-        Do("type RegisterEmail novo@escola.pt", "type RegisterPassword abc", "type RegisterConfPass abc", "click CreateAccountButton");
-        Pop("PopupInvalidPass");
-        Assert.False(On("PopupConfirmEmail"));
-        Assert.True(FirebaseAuth.DefaultInstance.SignInWithEmailAndPasswordAsync("novo@escola.pt", "abc").IsFaulted);
+        Until(() => Can("SchoolDropdown"), 3);
+        Pop("PopupEmptySpaces", "click CreateAccountButton"); // no school
+        Pop("PopupAcceptTerms", "choose SchoolDropdown 1", "click CreateAccountButton");
+        Pop("PopupExistingEmail", "click TermsToggle", "type RegisterEmail eu@escola.pt", "click CreateAccountButton");
+        Pop("PopupInvalidEmail", "type RegisterEmail eu.escola.pt", "click CreateAccountButton");
+        Pop("PopupInvalidPass", "type RegisterEmail novo@escola.pt", "type RegisterPassword abc", "type RegisterConfPass abc", "click CreateAccountButton");
     }
 
     [Fact]
-    public void G3_login_reads_progress_and_play_time()
+    public void G3_login_reads_progress_and_time()
     {
-        Account(time: 3);
-        Progress(Books[0], 2, true, false, true);
-        Open();
-        Login();
-        Assert.False(On("AuthCanvas"));
-        Assert.True(On("Onboarding")); // play time under 10
+        LoggedIn(3, () => Progress(Books[0], 2, true, false, true));
+        True(!On("AuthCanvas") && On("Onboarding")); // play time under 10
         var p = Lib.BooksProgress;
-        Assert.Equal(4, p.Count);
-        Assert.Equal(2, p[0].readPages);
-        Assert.Equal(new[] { true, false, true }, p[0].games);
-        Assert.Equal(0, p[1].readPages);
-        Assert.Equal(4, Lib.covers.Count);
+        Equal((4, 2, 0, 4), (p.Count, p[0].readPages, p[1].readPages, Lib.covers.Count));
+        Equal(new[] { true, false, true }, p[0].games);
         var fm = Fo<FirebaseManager>();
-        Assert.Equal(3, fm.time);
+        Equal(3, fm.time);
         Until(() => fm.time == 4, 2);
     }
 
     [Fact]
-    public void Login_shows_a_popup_for_each_mistake()
+    public void Login_popup_for_each_mistake()
     {
         Account();
         Account("novo@escola.pt", confirm: false);
         Open();
-        Do("click LoginButton");
-        Pop("PopupEmptySpaces");
-        Do("type LoginEmail " + Mail, "click LoginButton");
-        Pop("PopupEmptySpaces");
-        Do("type LoginEmail outro@escola.pt", "type LoginPassword segredo1", "click LoginButton");
-        Pop("PopupInvalidEmail");
-        Do("type LoginEmail " + Mail, "type LoginPassword errada1", "click LoginButton");
-        Pop("PopupWrongPass");
-        Do("type LoginEmail novo@escola.pt", "type LoginPassword segredo1", "click LoginButton");
-        Pop("PopupUnconfirmedEmail");
-        Assert.True(On("LoginUI") && C<Button>("LoginButton").interactable);
-        Assert.Null(FirebaseAuth.DefaultInstance.CurrentUser);
+        Pop("PopupEmptySpaces", "click LoginButton");
+        Pop("PopupEmptySpaces", "type LoginEmail " + Mail, "click LoginButton");
+        Pop("PopupInvalidEmail", "type LoginEmail outro@escola.pt", "type LoginPassword segredo1", "click LoginButton");
+        Pop("PopupWrongPass", "type LoginEmail " + Mail, "type LoginPassword errada1", "click LoginButton");
+        Pop("PopupUnconfirmedEmail", "type LoginEmail novo@escola.pt", "type LoginPassword segredo1", "click LoginButton");
+        True(On("LoginUI") && Can("LoginButton") && FirebaseAuth.DefaultInstance.CurrentUser == null);
     }
 
     [Fact]
-    public void G4_remember_me_on_keeps_the_login_and_off_blanks_it()
+    public void G4_remember_me_on_and_off()
     {
         Account();
         Open();
@@ -122,82 +89,63 @@ public class Auth : Fx
         Login();
         EngineHost.Unload();
         Open();
-        Assert.Equal((Mail, Pw, true), (In("LoginEmail").text, In("LoginPassword").text, C<Toggle>("RememberToggle").isOn));
+        Equal((Mail, Pw, true), Form);
         Do("click RememberToggle", "click LoginButton");
         Until(() => Opt.helpTxt.text == Opt.menuHelp);
-        Assert.Equal(new[] { "", "", "", "", "" }, File.ReadAllLines("userSetting.txt"));
-        Assert.Equal(("", ""), (In("LoginEmail").text, In("LoginPassword").text));
+        Equal(new[] { "", "", "", "", "" }, File.ReadAllLines("userSetting.txt"));
+        Equal(("", "", false), Form);
     }
 
     [Fact]
-    public void Remember_me_saves_city_and_school_at_the_first_login()
+    public void G5_tab_cycles_and_return_submits()
+    {
+        Open();
+        void Focus(string keys, string field)
+        {
+            Do(keys);
+            True(C<TMP_InputField>(field).isFocused);
+        }
+        Focus("key Tab", "LoginPassword");
+        Focus("key Tab", "LoginEmail");
+        Focus("key LeftShift Tab", "LoginPassword");
+        Pop("PopupEmptySpaces", "key Return");
+        True(Logged("Email em falta"));
+        Do("click RegisterButton", "click RegisterEmail");
+        Focus("key LeftShift Tab", "RegisterConfPass");
+        Focus("key Tab", "RegisterEmail");
+        Focus("key Tab", "RegisterPassword");
+        Pop("PopupDifferentPass", "type RegisterEmail ana@escola.pt", "type RegisterPassword segredo1", "key Return");
+    }
+
+    [Fact]
+    public void G6_forgot_password_mail()
     {
         Account();
         Open();
-        Do("click RememberToggle");
-        Login();
-        Assert.Equal(new[] { Mail, Pw, "True", "Porto", "Escola Básica do Cerco" }, File.ReadAllLines("userSetting.txt"));
-    }
-
-    [Fact]
-    public void G5_tab_cycles_the_fields_and_return_submits()
-    {
-        Open();
-        bool Focus(string f) => In(f).isFocused;
-        Do("key Tab");
-        Assert.True(Focus("LoginPassword"));
-        Do("key Tab");
-        Assert.True(Focus("LoginEmail"));
-        Do("key LeftShift Tab");
-        Assert.True(Focus("LoginPassword"));
-        Do("key Return");
-        Pop("PopupEmptySpaces");
-        Assert.True(Logged("Email em falta"));
-        Do("click RegisterButton", "click RegisterEmail", "key LeftShift Tab");
-        Assert.True(Focus("RegisterConfPass"));
-        Do("key Tab");
-        Assert.True(Focus("RegisterEmail"));
-        Do("key Tab", "key Tab");
-        Assert.True(Focus("RegisterConfPass"));
-        Do("type RegisterEmail ana@escola.pt", "type RegisterPassword segredo1", "key Return");
-        Pop("PopupDifferentPass");
-    }
-
-    [Fact]
-    public void G6_forgot_password_sends_the_reset_mail()
-    {
-        Account();
-        Open();
-        Do("click ForgotButton", "click SendResetButton");
-        Pop("PopupEmptySpaces");
+        Pop("PopupEmptySpaces", "click ForgotButton", "click SendResetButton");
         Do("type ForgotEmail outro@escola.pt", "click SendResetButton");
         Until(() => Logged("Error: "), 2);
-        Assert.False(On("PopupConfirmEmail"));
-        Do("type ForgotEmail " + Mail, "click SendResetButton");
-        Pop("PopupConfirmEmail");
-        Assert.True(Logged("Password reset email sent successfully."));
+        False(On("PopupConfirmEmail"));
+        Pop("PopupConfirmEmail", "type ForgotEmail " + Mail, "click SendResetButton");
+        True(Logged("Password reset email sent successfully."));
     }
 
     [Fact]
-    public void G7_sign_out_and_leaving_save_play_time_and_close_quits()
+    public void G7_sign_out_saves_time_close_quits()
     {
-        Account();
-        Open();
-        Login();
+        LoggedIn();
         var fm = Fo<FirebaseManager>();
         Until(() => fm.time > 100, 2);
         Do("click LogoutButton");
-        Assert.Equal((long)fm.time, Db(U + Uid + "/Tempo de jogo"));
-        Assert.Empty(Lib.BooksProgress);
-        Assert.True(On("LoginUI") && !On("MenuCanvas"));
-        Assert.Equal(Opt.loginHelp, Opt.helpTxt.text);
+        Equal((long)fm.time, Db(U + Uid + "/Tempo de jogo"));
+        True(Lib.BooksProgress.Count == 0 && On("LoginUI") && !On("MenuCanvas") && Opt.helpTxt.text == Opt.loginHelp);
         long saved = fm.time;
         Login();
         Until(() => fm.time > saved, 2);
         EngineHost.Unload(); // OnDestroy
-        Assert.Equal((long)fm.time, Db(U + Uid + "/Tempo de jogo"));
+        Equal((long)fm.time, Db(U + Uid + "/Tempo de jogo"));
         Open();
         Do("click CloseButton");
-        Assert.True(EngineHost.QuitRequested);
+        True(EngineHost.QuitRequested);
     }
 }

@@ -1,15 +1,17 @@
-// Shared setup: a fresh working folder and Firebase file per test, the start's scene and player, and short helpers.
+// Setup: own folder and Firebase file per test, the start's scene and player; helpers.
 global using System;
-global using System.IO;
 global using System.Collections.Generic;
+global using System.IO;
 global using System.Linq;
 global using Firebase;
 global using Firebase.Auth;
 global using Firebase.Database;
 global using TMPro;
+global using Unity.VisualScripting;
 global using UnityEngine;
 global using UnityEngine.UI;
 global using Xunit;
+global using static Xunit.Assert;
 using System.Reflection;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,6 +23,9 @@ public abstract class Fx : IDisposable
     protected Player P;
     protected string Uid;
     readonly string dir = Directory.CreateTempSubdirectory("game").FullName;
+
+    // Firebase's start goes on the thread pool; the scripts wait only 0.5 s for it.
+    static Fx() => System.Threading.ThreadPool.SetMinThreads(16, 16);
 
     protected Fx()
     {
@@ -36,48 +41,42 @@ public abstract class Fx : IDisposable
         Directory.Delete(dir, true);
     }
 
-    /// <summary>Loads the start's scene and runs it until the city dropdown is filled.</summary>
+    // The start's scene, run until the city dropdown is filled.
     protected void Open()
     {
         FirebaseServer.Load();
         Scene.Load();
         P = new Player { settle = 0.02f };
         Until(() => C<TMP_Dropdown>("CityDropdown").options.Count > 0);
-        P.Do("wait 0");
     }
 
     protected string Do(params string[] lines) => string.Concat(lines.Select(P.Do));
-    protected static void Until(Func<bool> done, float s = 5) => Assert.True(EngineHost.RunUntil(done, s));
+    protected static void Until(Func<bool> done, float s = 5) => True(EngineHost.RunUntil(done, s));
     protected static GameObject Go(string name) => Player.Find(name);
     protected static T C<T>(string name) => Go(name).GetComponent<T>();
     protected static string Txt(string name) => C<TMP_Text>(name).text;
     protected static bool On(string name) => Go(name) is { } g && g.activeInHierarchy;
+    protected static bool Can(string name) => C<Selectable>(name).interactable;
+    protected static string Sprite(string name) => C<Image>(name).sprite.name;
     protected static T Fo<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>(true);
     protected static OptionsManager Opt => Fo<OptionsManager>();
     protected static Library Lib => Fo<Library>();
     protected static BookManager Bm => Fo<BookManager>();
     protected static AudioSource Src => Fo<AudioManager>().GetComponent<AudioSource>();
-    protected static object F(object o, string field)
-    {
-        for (var t = o.GetType(); t != null; t = t.BaseType)
-            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } f) return f.GetValue(o);
-        throw new MissingFieldException(field);
-    }
+    protected static object F(object o, string field) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
     protected static object Db(string path) => FirebaseDatabase.DefaultInstance.RootReference.Child(path).GetValueAsync().Result.Value;
     protected static void Set(string path, object v) => FirebaseDatabase.DefaultInstance.RootReference.Child(path).SetValueAsync(v).Wait();
-    protected static void Near(Vector3 want, Vector3 got) => Assert.True(want == got, $"{want} != {got}");
+    protected static void Near(Vector3 want, Vector3 got) => True(want == got, got.ToString());
     protected static bool Logged(string s) { lock (EngineHost.Log) return EngineHost.Log.Any(l => l.Contains(s)); }
 
-    /// <summary>An account in Porto, confirmed unless told; `read` books get all 4 pages read and no game done.</summary>
-    protected string Account(string mail = Mail, int time = 100, bool confirm = true, params string[] read)
+    // `read` books: 4 pages read, no game done.
+    protected void Account(string mail = Mail, int time = 100, bool confirm = true, params string[] read)
     {
-        var auth = FirebaseAuth.DefaultInstance;
-        Uid = auth.CreateUserWithEmailAndPasswordAsync(mail, Pw).Result.UserId;
-        auth.SignOut();
+        Uid = FirebaseAuth.DefaultInstance.CreateUserWithEmailAndPasswordAsync(mail, Pw).Result.UserId;
+        FirebaseAuth.DefaultInstance.SignOut();
         Set(U + Uid + "/Tempo de jogo", time);
         foreach (var b in read) Progress(b, 4, false, false, false);
         if (confirm) FirebaseServer.ConfirmEmail(mail);
-        return Uid;
     }
 
     protected void Progress(string book, int pages, params bool[] games)
@@ -86,40 +85,45 @@ public abstract class Fx : IDisposable
         for (int i = 0; i < 3; i++) Set(U + Uid + "/" + book + "/" + i, games[i]);
     }
 
-    protected void Login(string mail = Mail, string pw = Pw)
+    protected void Login(string mail = Mail)
     {
-        Do("type LoginEmail " + mail, "type LoginPassword " + pw, "click LoginButton");
+        Do("type LoginEmail " + mail, "type LoginPassword " + Pw, "click LoginButton");
         Until(() => Opt.helpTxt.text == Opt.menuHelp);
     }
 
-    /// <summary>Logged in: opens book n (1-based) on the tablet and turns to page spread `index` (0 = pages 1-2).</summary>
+    protected void LoggedIn(int time = 100, Action before = null, params string[] read)
+    {
+        Account(time: time, read: read);
+        before?.Invoke();
+        Open();
+        Login();
+    }
+
+    // Book n (1-based) on the tablet, at spread `index` (0 = pages 1-2).
     protected void Read(int n, int index = -1)
     {
         Do($"click CoverPrefab(Clone)#{n}", "click ReadBookButton");
         for (int k = 0; k < 12 && (int)F(Bm, "index") < index; k++) Do("click NextButton");
     }
 
-    /// <summary>A logged-in player with book n read, playing the game on spread `index`.</summary>
     protected T Play<T>(int n, int index) where T : UniversalGameManager
     {
-        Account(read: Books[n - 1]);
-        Open();
-        Login();
+        LoggedIn(read: Books[n - 1]);
         Read(n, index);
         Do("click GameButton", "click IntroPlayButton");
         return Fo<T>();
     }
 
-    /// <summary>The player's name for a scene object (NAME#N when several share its name).</summary>
-    protected static string Name(GameObject g)
+    // NAME#N when several share the name.
+    protected static string Name(Component c)
     {
-        var all = EngineHost.SceneObjects.Where(o => o.name == g.name).ToList();
-        return all.Count > 1 ? g.name + "#" + (all.IndexOf(g) + 1) : g.name;
+        var all = EngineHost.SceneObjects.Where(o => o.name == c.name).ToList();
+        return all.Count > 1 ? c.name + "#" + (all.IndexOf(c.gameObject) + 1) : c.name;
     }
 
-    /// <summary>Waits for the popup, then closes it with its button.</summary>
-    protected void Pop(string popup)
+    protected void Pop(string popup, params string[] lines)
     {
+        Do(lines);
         Until(() => On(popup), 3);
         Do("click " + popup + "Close");
     }

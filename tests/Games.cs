@@ -1,104 +1,98 @@
-// G14-G19: the mini-games, played through the book's game button with the values the games drew.
-using Unity.VisualScripting;
-
+// G14-G19: the mini-games, played with the values they drew.
 public class Games : Fx
 {
+    static T Var<T>(Component c, string name) => (T)c.Object().Get(name);
+
     [Fact]
-    public void G14_atividades_checks_words_and_returns_wrong_ones()
+    public void G14_atividades()
     {
         var g = Play<Atividades>(1, 0);
-        var words = g.GetComponentsInChildren<ActivityMover>();
-        var slots = Enumerable.Range(1, 12).Select(i => Go($"Espaco{i}Lugar")).ToList();
-        Assert.Equal((8, 12), (words.Select(w => w.activity).Distinct().Count(), slots.Select(s => s.Object().Get("activity")).Distinct().Count()));
-        Assert.All(slots, s => Assert.StartsWith("<sprite=", s.transform.parent.GetComponentInChildren<TMP_Text>().text));
-        string Slot(ActivityMover w) => slots.Single(s => (Activities)s.Object().Get("activity") == w.activity).name;
+        var w = g.GetComponentsInChildren<ActivityMover>();
+        var slots = Enumerable.Range(1, 12).Select(i => Go($"Espaco{i}Lugar").transform).ToList();
+        var icons = slots.Select(s => s.parent.GetComponentInChildren<TMP_Text>().text).Where(t => t.StartsWith("<sprite="));
+        Equal((8, 12), (w.Select(m => m.activity).Distinct().Count(), icons.Distinct().Count()));
+        string To(ActivityMover m, ActivityMover slot) => $"drag {m.name} {slots.Single(s => Var<Activities>(s, "activity") == slot.activity).name}";
         Do("click AtividadesCheck");
-        Assert.True(Logged("Incompleto"));
-        Do($"drag {words[0].name} {Slot(words[1])}", $"drag {words[1].name} {Slot(words[0])}");
-        Do(words.Skip(2).Select(w => $"drag {w.name} {Slot(w)}").Append("click AtividadesCheck").ToArray());
-        Assert.False(On("GameWin"));
-        Assert.NotEqual(1f, words[0].GetComponent<Image>().color.g);
-        Until(() => words[0].transform.parent == g.words && words[1].transform.parent == g.words, 2);
-        Do($"drag {words[0].name} {Slot(words[0])}", $"drag {words[1].name} {Slot(words[1])}", "click AtividadesCheck");
-        Assert.True(On("GameWin") && g.isDone);
+        True(Logged("Incompleto"));
+        Do(w.Skip(2).Select(m => To(m, m)).Prepend(To(w[1], w[0])).Prepend(To(w[0], w[1])).Append("click AtividadesCheck").ToArray());
+        False(On("GameWin"));
+        NotEqual(1f, w[0].GetComponent<Image>().color.g);
+        Until(() => w[0].transform.parent == g.words && w[1].transform.parent == g.words, 2);
+        Do(To(w[0], w[0]), To(w[1], w[1]), "click AtividadesCheck");
+        True(On("GameWin") && g.isDone);
     }
 
     [Fact]
-    public void G15_compras_scores_clamps_wins_and_times_out()
+    public void G15_compras_score_clamp_win_timeout()
     {
         var g = Play<Compras>(1, 1);
-        Assert.Equal(("4:00", "0"), (Txt("ComprasClock"), Txt("ComprasScore")));
-        string Slot(SeaMeat k) => "click ComprasSlot" + (g.slots.FindIndex(s => (SeaMeat)s.Object().Get("seameat") == k) + 1);
-        Assert.Equal(2, g.slots.Count(s => (SeaMeat)s.Object().Get("seameat") == SeaMeat.seafood));
-        Assert.All(g.slots, s => Assert.Contains(s.sprite, (SeaMeat)s.Object().Get("seameat") == SeaMeat.seafood ? g.seafoods : g.meats));
+        Equal(("4:00", "0"), (Txt("ComprasClock"), Txt("ComprasScore")));
+        Equal(2, g.slots.Count(s => Var<SeaMeat>(s, "seameat") == SeaMeat.seafood));
+        All(g.slots, s => Contains(s.sprite, Var<SeaMeat>(s, "seameat") == SeaMeat.seafood ? g.seafoods : g.meats));
         g.maxScore = 3;
-        Do(Slot(SeaMeat.meat));
-        Assert.Equal(0, g.score);
-        Do(Slot(SeaMeat.seafood), Slot(SeaMeat.seafood));
-        Assert.Equal("2", Txt("ComprasScore"));
-        Do(Slot(SeaMeat.meat));
-        Assert.Equal(0, g.score);
-        Do(Slot(SeaMeat.seafood), Slot(SeaMeat.seafood));
-        Assert.False(On("GameWin"));
-        Do(Slot(SeaMeat.seafood));
-        Assert.True(On("GameWin") && g.isDone);
+        int Buy(SeaMeat k)
+        {
+            Do("click ComprasSlot" + (g.slots.FindIndex(s => Var<SeaMeat>(s, "seameat") == k) + 1));
+            return g.score;
+        }
+        Equal((0, 1, 2, 0, 1, 2), (Buy(SeaMeat.meat), Buy(SeaMeat.seafood), Buy(SeaMeat.seafood), Buy(SeaMeat.meat), Buy(SeaMeat.seafood), Buy(SeaMeat.seafood)));
+        Equal(("2", false), (Txt("ComprasScore"), On("GameWin")));
+        Buy(SeaMeat.seafood);
+        True(On("GameWin") && g.isDone);
         Do("click WinCloseButton", "click GameButton", "click OptionsButton");
         g.timer = 1;
         Do("click IntroPlayButton", "wait 1.6");
-        Assert.Equal(("0:00", false), (Txt("ComprasClock"), On("GameLose"))); // paused while the options are open
+        Equal(("0:00", false), (Txt("ComprasClock"), On("GameLose"))); // paused while the options are open
         Do("click OptionsButton");
         Until(() => On("GameLose"), 2);
-        Assert.Equal(g.onLose, Txt("LoseBody"));
+        Equal(g.onLose, Txt("LoseBody"));
     }
 
     [Fact]
-    public void G16_duas_especies_algae_then_shelter()
+    public void G16_duas_especies()
     {
         var g = Play<DuasEspecies>(1, 2);
         var first = g.question.text;
         Do("drag Carminho Corais");
-        Assert.NotEqual(1f, C<Image>("CoraisBorda").color.g);
-        Assert.Equal(first, g.question.text);
+        Equal((true, first), (C<Image>("CoraisBorda").color.g < 1, g.question.text));
         Do("drag Carminho Algas");
-        Assert.NotEqual(first, g.question.text);
-        Assert.True(On("Escudo") && On("Abrigo"));
+        True(g.question.text != first && On("Escudo") && On("Abrigo"));
         Do("drag Carminho Escudo");
-        Assert.NotEqual(1f, C<Image>("EscudoBorda").color.g);
-        Assert.False(On("GameWin"));
+        True(C<Image>("EscudoBorda").color.g < 1 && !On("GameWin"));
         Do("drag Carminho Abrigo");
-        Assert.True(On("GameWin") && g.isDone);
+        True(On("GameWin") && g.isDone);
     }
 
     [Fact]
-    public void G17_jobs_keyboard_fills_blanks_and_checks_four_jobs()
+    public void G17_jobs_keyboard()
     {
         var g = Play<JobsKeyboard>(2, 1);
         for (int round = 1; round <= 4; round++)
         {
-            var job = ((List<Job>)F(g, "jobsAtPlay"))[0];
-            var bars = (List<RectTransform>)F(g, "bars");
-            int letters = job.name.Replace(" ", "").Length;
-            Assert.Equal(letters - (letters + 2) / 3, bars.Count);
-            Assert.All(bars, b => Assert.Equal("", b.GetComponentInChildren<TMP_Text>().text));
-            var keys = bars.Select(b => "click Key" + job.name[Enumerable.Range(0, g.answer.childCount).First(i => g.answer.GetChild(i) == b)]).ToArray();
+            var job = ((List<Job>)F(g, "jobsAtPlay"))[0].name;
+            var bars = ((List<RectTransform>)F(g, "bars")).Select(b => b.GetComponentInChildren<TMP_Text>()).ToList();
+            int letters = job.Replace(" ", "").Length;
+            Equal(letters - (letters + 2) / 3, bars.Count);
+            All(bars, b => Equal("", b.text));
+            var all = g.answer.GetComponentsInChildren<TMP_Text>().ToList();
+            var keys = bars.Select(b => "click Key" + job[all.IndexOf(b)]);
             if (round == 1)
             {
-                Assert.StartsWith("desativado", Do("click JobsCheck"));
+                StartsWith("desativado", Do("click JobsCheck"));
                 Do("click KeyQ", "click JobsClear");
-                Assert.Equal("", bars[0].GetComponentInChildren<TMP_Text>().text);
-                Do(keys.Select(_ => "click KeyX").Append("click JobsCheck").ToArray());
-                Assert.Equal("0/4", g.counter.text);
-                Assert.NotEqual(1f, bars[0].GetComponentInChildren<TMP_Text>().color.g);
-                Do(keys.Select(_ => "click JobsClear").ToArray());
+                Equal("", bars[0].text);
+                Do(bars.Select(_ => "click KeyX").Append("click JobsCheck").ToArray());
+                Equal(("0/4", true), (g.counter.text, bars[0].color.g < 1));
+                Do(bars.Select(_ => "click JobsClear").ToArray());
             }
             Do(keys.Append("click JobsCheck").ToArray());
-            Assert.Equal(round + "/4", g.counter.text);
+            Equal(round + "/4", g.counter.text);
         }
-        Assert.True(On("GameWin") && g.isDone);
+        True(On("GameWin") && g.isDone);
     }
 
     [Fact]
-    public void G18_lixo_no_oceano_info_scores_and_time_out()
+    public void G18_lixo_no_oceano()
     {
         var g = Play<LixoNoOceano>(2, 2);
         DrifterController Next(Drifter kind)
@@ -110,49 +104,48 @@ public class Games : Fx
         var trash = Next(Drifter.Trash);
         var at = trash.transform.position;
         Do("wait 0.1");
-        Assert.False(at == trash.transform.position);
-        Do("click " + Name(trash.gameObject));
-        Assert.True(On("LixoInfo") && g.zaWarudo);
-        Assert.Equal(trash.data.Info, Txt("LixoInfoTexto"));
+        False(at == trash.transform.position);
+        Do("click " + Name(trash));
+        True(On("LixoInfo") && g.zaWarudo);
+        Equal(trash.data.Info, Txt("LixoInfoTexto"));
         at = trash.transform.position;
         Do("wait 0.3");
         Near(at, trash.transform.position);
         Do("click LixoInfoButton");
-        Assert.Equal((1, false), (g.score, On("LixoInfo")));
-        Do("click " + Name(Next(Drifter.Interaction).gameObject));
-        Assert.Equal(0, g.score);
+        Equal((1, false), (g.score, On("LixoInfo")));
+        Do("click " + Name(Next(Drifter.Interaction)));
+        Equal(0, g.score);
         var edge = Next(Drifter.Trash).transform;
         edge.localPosition = new Vector3(999 * Math.Sign(edge.right.x), 0);
         Until(() => !edge, 1);
         g.maxScore = 1;
-        while (!On("GameWin"))
+        for (int k = 0; k < 9 && !On("GameWin"); k++)
         {
-            Do("click " + Name(Next(Drifter.Trash).gameObject));
+            Do("click " + Name(Next(Drifter.Trash)));
             if (On("LixoInfo")) Do("click LixoInfoButton");
         }
-        Assert.True(g.isDone);
+        True(g.isDone);
         Do("click WinCloseButton", "click GameButton");
         g.timer = 0;
         Do("click IntroPlayButton");
         Until(() => On("GameLose"), 3);
-        Assert.Equal(g.onLose, Txt("LoseBody"));
+        Equal(g.onLose, Txt("LoseBody"));
     }
 
     [Fact]
-    public void G19_ocean_drag_checks_zones_and_returns_wrong_ones()
+    public void G19_ocean_drag()
     {
         var g = Play<OceanDrag>(2, 0);
-        var zones = g.GetComponentsInChildren<ZoneMover>();
-        Assert.Equal(5, zones.Select(z => z.zone).Distinct().Count());
-        string Space(ZoneMover z) => "OceanSpace" + ((int)z.zone + 1);
+        var z = g.GetComponentsInChildren<ZoneMover>();
+        Equal(5, z.Select(m => m.zone).Distinct().Count());
+        string To(ZoneMover m, ZoneMover space) => $"drag {m.name} OceanSpace{(int)space.zone + 1}";
         Do("click OceanCheck");
-        Assert.True(Logged("Incompleto"));
-        Do($"drag {zones[0].name} {Space(zones[1])}", $"drag {zones[1].name} {Space(zones[0])}");
-        Do(zones.Skip(2).Select(z => $"drag {z.name} {Space(z)}").Append("click OceanCheck").ToArray());
-        Assert.False(On("GameWin"));
-        Assert.NotEqual(1f, zones[0].GetComponentInChildren<TMP_Text>().color.g);
-        Until(() => zones[0].transform.parent == g.words && zones[1].transform.parent == g.words, 2);
-        Do($"drag {zones[0].name} {Space(zones[0])}", $"drag {zones[1].name} {Space(zones[1])}", "click OceanCheck");
-        Assert.True(On("GameWin") && g.isDone);
+        True(Logged("Incompleto"));
+        Do(z.Skip(2).Select(m => To(m, m)).Prepend(To(z[1], z[0])).Prepend(To(z[0], z[1])).Append("click OceanCheck").ToArray());
+        False(On("GameWin"));
+        NotEqual(1f, z[0].GetComponentInChildren<TMP_Text>().color.g);
+        Until(() => z[0].transform.parent == g.words && z[1].transform.parent == g.words, 2);
+        Do(To(z[0], z[0]), To(z[1], z[1]), "click OceanCheck");
+        True(On("GameWin") && g.isDone);
     }
 }
