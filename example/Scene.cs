@@ -16,7 +16,6 @@ public static class Scene
     static Camera cam;
     static AudioManager audio;
     static OptionsManager options;
-    static BookManager book;
 
     /// <summary>Loads the scene: the login screen, the menu (hidden until login), options, tooltip, onboarding.</summary>
     public static void Load() => EngineHost.Load(Build);
@@ -187,9 +186,8 @@ public static class Scene
         var blackout = Obj("MenuBlackout", menu, 0, 0, false);
         Btn("LogoutButton", menu, library.LogOut, "Sair", 880, 480).gameObject.AddComponent<Image>();
 
-        book = BuildTablet(menu, library);
         library.Books = new List<BookScriptableObject>(BuildBooks());
-        library.PDA = book;
+        library.PDA = BuildTablet(menu, library);
         library.shelfButton = shelfCollider;
         library.shelves = content.transform;
         library.shelfPrefab = shelfPrefab.transform;
