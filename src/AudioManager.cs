@@ -252,6 +252,6 @@ public class AudioManager : MonoBehaviour
             sound.src.Stop();
         }
 
-        sounds.Clear();
+        sounds.RemoveAll(sound => sound.src == GetComponent<AudioSource>()); // Retira os sons importados, mantendo os do inspector
     }
 }

@@ -79,6 +79,12 @@ public class BookManager : MonoBehaviour
         Title = newBook.Title;
         FrontCover = newBook.FrontCover;
 
+        Pages.Clear(); // Limpa as páginas e jogos de um livro que não foi fechado
+        for (int i = 0; i < 3; i++)
+        {
+            if (Games[i] != null) Destroy(Games[i].gameObject);
+        }
+
         for (int i = 0; i < newBook.Pages.Count; i++)
         {
             Pages.Add(new Page(newBook.Pages[i]));
@@ -329,6 +335,7 @@ public class BookManager : MonoBehaviour
     /// </summary>
     public void CloseBook()
     {
+        StopAllCoroutines(); // Termina a espera de leitura da página
         audioManager.StopAll();
         Pages.Clear();
 

@@ -298,8 +298,8 @@ public class FirebaseManager : MonoBehaviour
                     tw.WriteLine(loginEmail.text);
                     tw.WriteLine(loginPassword.text);
                     tw.WriteLine(rememberToggle.isOn);
-                    tw.WriteLine(userCity);
-                    tw.WriteLine(userSchool);
+                    tw.WriteLine(emailStr == loginEmail.text ? userCity : ""); // A cidade e escola só se guardam com a conta a que pertencem
+                    tw.WriteLine(emailStr == loginEmail.text ? userSchool : "");
 
                 }
                 else
@@ -363,10 +363,12 @@ public class FirebaseManager : MonoBehaviour
         }
     }
 
+    Coroutine schoolsLoading; // Carregamento das escolas em curso
+
     public void CallSchools()
     {
-
-        StartCoroutine(SchoolsDropdownList());
+        if (schoolsLoading != null) StopCoroutine(schoolsLoading); // Pára o carregamento da cidade escolhida antes
+        schoolsLoading = StartCoroutine(SchoolsDropdownList());
     }
 
     //Popula o dropdown da escola com os dados do firebase
@@ -374,7 +376,6 @@ public class FirebaseManager : MonoBehaviour
     {
         schoolsDropdown.interactable = false; // Desativa o input de escola
         schoolsDropdown.GetComponentInChildren<LoadingSpin>(true).gameObject.SetActive(true); // Ativa a animação de loading no dropdown de escola
-        schoolsList.Clear();
         schoolsDropdown.ClearOptions();
 
         yield return new WaitForSeconds(0.5f);
@@ -390,6 +391,7 @@ public class FirebaseManager : MonoBehaviour
             else if (task.IsCompleted)
             {
                 DataSnapshot snapshot = task.Result;
+                schoolsList.Clear();
                 schoolsList.Add(mtSchoolOpt);
                 //Preenche a lista com a informação retirada do firebase
                 foreach (DataSnapshot data in snapshot.Children)
@@ -536,6 +538,7 @@ public class FirebaseManager : MonoBehaviour
             //Obtém os dados da cidade e escola da conta criada 
             userCity = registerCity.captionText.text;
             userSchool = registerSchool.captionText.text;
+            emailStr = email; // A cidade e escola pertencem a esta conta
 
             //insere os dados do user criado na base de dados
             db.Child("Utilizadores").Child(userCity).Child(userSchool).Child(newUser.UserId).Child("Tempo de jogo").SetValueAsync(0);
@@ -657,10 +660,11 @@ public class FirebaseManager : MonoBehaviour
     public IEnumerator GetUserInfoFromFirebase()
     {
 
-        if (emailStr != null && emailStr != loginEmail.text) // verifica se existe dados de login guardados e se são diferentes do que foi inserido, para depois fazer a limpeza
+        if (emailStr != loginEmailText) // verifica se a cidade e escola guardadas são de outra conta que não a inserida, para depois fazer a limpeza
         {
             userCity = string.Empty;
             userSchool = string.Empty;
+            emailStr = loginEmailText;
         }
 
         if (!string.IsNullOrEmpty(userCity) && !string.IsNullOrEmpty(userSchool)) // se a informação de cidade e escola não forem vazias faz get somente com a cidade e escola pré definida 

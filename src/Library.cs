@@ -64,6 +64,8 @@ public class Library : MonoBehaviour
         if (Books.Count % 6 > 0) shelfCount++;
         if (shelfCount < 2) shelfCount = 2;
         var shelfRect = shelves.GetComponent<RectTransform>();
+        for (int j = 0; j < shelves.childCount; j++) Destroy(shelves.GetChild(j).gameObject); //Remove as prateleiras e capas de um login anterior.
+        covers.Clear();
         shelfRect.sizeDelta = new Vector2(960, 540 + (510) * (shelfCount - 1)); //Alterando o tamanho da estante para receber varias prateleiras.
         List<Transform> newShelves = new List<Transform>();
         for (int j = 0; j < shelfCount; j++)//Gerando prateleiras

@@ -27,7 +27,7 @@ public class Onboarding : MonoBehaviour
     {
         menuCanvas.SetActive(false);
         index = 0;
-        for (int i = 0; i < boards.Count; i++)
+        for (int i = dots.childCount; i < boards.Count; i++)
         {
             Instantiate(dot, dots);
         }

@@ -22,10 +22,11 @@ public class Auth : Fx
     public void G2_register_creates_the_account()
     {
         Open();
-        Do("click RegisterButton", "choose CityDropdown 2");
+        Do("click RegisterButton", "choose CityDropdown 1", "choose CityDropdown 2"); // another city while the schools load
         True(On("SchoolLoading") && !Can("SchoolDropdown"));
         Until(() => Can("SchoolDropdown"), 3);
         False(On("SchoolLoading"));
+        Equal(4, C<TMP_Dropdown>("SchoolDropdown").options.Count); // Coimbra's three, each once
         Do("choose SchoolDropdown 1", "type RegisterEmail ana@escola.pt", "type RegisterPassword segredo1", "type RegisterConfPass segredo1",
             "click TermsToggle", "click CreateAccountButton");
         Until(() => On("PopupConfirmEmail") && Logged("E-mail sent successfully"), 3);
@@ -64,6 +65,36 @@ public class Auth : Fx
         var fm = Fo<FirebaseManager>();
         Equal(3, fm.time);
         Until(() => fm.time == 4, 2);
+    }
+
+    // Remembered, registered or last logged-in city and school serve only their own account.
+    [Fact]
+    public void City_and_school_stay_with_their_account()
+    {
+        Account("bia@escola.pt", time: 0);
+        Set(U + Uid, null);
+        Set("Utilizadores/Coimbra/Escola Básica Eugénio de Castro/" + Uid + "/Tempo de jogo", 0);
+        Account(read: Books[0]);
+        Open();
+        void Ana()
+        {
+            Login();
+            True(!On("Onboarding") && Lib.BooksProgress[0].readPages == 4);
+        }
+        Login("bia@escola.pt");
+        True(On("Onboarding"));
+        Do("click OnboardingNext", "click OnboardingNext", "click OnboardingClose", "click LogoutButton", "click RememberToggle");
+        Ana();
+        EngineHost.Unload(); // the remember-me file
+        Open();
+        Ana();
+        Do("click LogoutButton", "click RegisterButton", "choose CityDropdown 3");
+        Until(() => Can("SchoolDropdown"), 3);
+        Do("choose SchoolDropdown 1", "type RegisterEmail carla@escola.pt", "type RegisterPassword segredo1", "type RegisterConfPass segredo1",
+            "click TermsToggle", "click CreateAccountButton");
+        Until(() => On("PopupConfirmEmail"), 3);
+        Do("click PopupConfirmEmailClose", "click RegisterBackButton");
+        Ana();
     }
 
     [Fact]
@@ -141,6 +172,7 @@ public class Auth : Fx
         True(Lib.BooksProgress.Count == 0 && On("LoginUI") && !On("MenuCanvas") && Opt.helpTxt.text == Opt.loginHelp);
         long saved = fm.time;
         Login();
+        Equal((2, 4), (Go("ShelfContent").transform.childCount, Lib.covers.Count)); // one shelf set again
         Until(() => fm.time > saved, 2);
         EngineHost.Unload(); // OnDestroy
         Equal((long)fm.time, Db(U + Uid + "/Tempo de jogo"));

@@ -52,6 +52,9 @@ public class Books : Fx
         Until(() => Can("PowerButton"), 3);
         Near(new Vector3(-1850, 0), Go("PDA").transform.localPosition);
         True(!On("MenuBlackout") && Lib.shelfButton.enabled);
+        Read(2);
+        Do("click NextButton");
+        True(Sprite("Page") == "o_fundo_do_mar_p1" && Fo<Atividades>() == null); // the powered-off book is gone
     }
 
     [Fact]
@@ -60,6 +63,9 @@ public class Books : Fx
         LoggedIn();
         Bm.cooldown = 0.1f;
         Read(1);
+        Do("click NextButton", "click CloseBookButton", "wait 0.2"); // closed during the reading wait
+        False(Logged("Exception"));
+        Do("click ReadBookButton");
         False(Can("PrevButton"));
         Do("click NextButton");
         Equal(("1", "2"), (Txt("LeftPageNum"), Txt("RightPageNum")));

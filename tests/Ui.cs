@@ -41,6 +41,7 @@ public class Ui : Fx
         Until(() => On("MainOptions"), 1);
         Do("click SoundOptionsButton");
         Until(() => On("SoundOptions"), 1);
+        a.StopAll();
         Do("slide VolumeSlider 0.5", "click PlayMusicButton");
         Equal((0.5f, true, 0.5f), (a.soundSettingsVolume, music.isPlaying, music.volume));
         Do("click MuteButton");
@@ -80,6 +81,9 @@ public class Ui : Fx
         Board(1, true, true, true, false);
         Do("click OnboardingNext", "click OnboardingClose");
         True(On("MenuCanvas") && !On("Onboarding"));
+        Do("click LogoutButton");
+        Login();
+        Board(0, false, true, true, false); // shown again, with its own dots
     }
 
     [Fact]
