@@ -21,6 +21,7 @@ public class Player
     Dictionary<GameObject, string> screen = new();
     Dictionary<GameObject, Transform> places = new();
     Dictionary<GameObject, string> labels = new();
+    Dictionary<GameObject, string[]> poses = new();
 
     public const string Help = "click NAME | point NAME | type NAME TEXT | choose NAME INDEX | slide NAME VALUE | key KEY... | " +
         "drag NAME TARGET | drag NAME DX DY | wait SECONDS | confirm EMAIL";
@@ -150,7 +151,7 @@ public class Player
         return all.FirstOrDefault(o => o.activeInHierarchy) ?? all.FirstOrDefault();
     }
 
-    /// <summary>What is on screen now against the last look: objects shown (+) and hidden (-), texts and states changed (~).</summary>
+    /// <summary>What is on screen now against the last look: objects shown (+) and hidden (-), texts, states and moves changed (~).</summary>
     public string Look()
     {
         var now = new Dictionary<GameObject, string>();
@@ -173,13 +174,24 @@ public class Player
                 sb.Append("+ ").Append(names[o]).AppendLine(state == "" ? "" : ": " + state);
             else if (isNew ? state != "" : before != state)
                 sb.Append(isNew ? "  " : "~ ").Append(names[o]).Append(": ").AppendLine(state == "" ? "(vazio)" : state);
+            if (poses.TryGetValue(o, out var was) && Pose(o).Except(was).Any())
+                sb.Append("~ ").Append(names[o]).Append(": ").AppendLine(string.Join(" ", Pose(o).Except(was)));
         }
         foreach (var o in now.Keys.Where(o => screen.ContainsKey(o) && places.GetValueOrDefault(o) != o.transform.parent))
             sb.Append("~ ").Append(names[o]).Append(": em ").AppendLine(names.GetValueOrDefault(o.transform.parent.gameObject));
         screen = now;
         places = now.Keys.ToDictionary(o => o, o => o.transform.parent);
         labels = names;
+        poses = now.Keys.ToDictionary(o => o, Pose);
         return sb.ToString();
+    }
+
+    /// <summary>Local position, scale and rotation, rounded as a player could tell them apart.</summary>
+    static string[] Pose(GameObject o)
+    {
+        var t = o.transform;
+        return new[] { $"posição ({(int)MathF.Round(t.localPosition.x)}, {(int)MathF.Round(t.localPosition.y)})",
+            FormattableString.Invariant($"escala ({t.localScale.x:0.##}, {t.localScale.y:0.##})"), $"rotação {(int)MathF.Round(t.localRotation.eulerAngles.z) % 360}°" };
     }
 
     static string ColorHex(Color32 c) => $"{c.r:X2}{c.g:X2}{c.b:X2}";
