@@ -204,7 +204,7 @@ public class Player
             if (c is TMP_Text t && !string.IsNullOrEmpty(t.text)) parts.Add("\"" + Regex.Replace(t.text, "<(?!sprite)[^>]*>", "") + "\"");
             if (c is TMP_InputField f) parts.Add("[" + f.text + "]" + (f.isFocused ? " (foco)" : ""));
             if (c is Image i && i.sprite) parts.Add("imagem " + i.sprite.name);
-            if (c is Image k && ColorHex(k.color) != "FFFFFF") parts.Add("cor #" + ColorHex(k.color));
+            if (c is Graphic k && ColorHex(k.color) != "FFFFFF") parts.Add("cor #" + ColorHex(k.color));
             if (c is Image m && m.fillAmount < 1) parts.Add("preenchida " + m.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
             if (c is Button) parts.Add("botão");
             if (c is Toggle g) parts.Add(g.isOn ? "(ligado)" : "(desligado)");
