@@ -69,7 +69,7 @@ public class Player
                 go.GetComponent<TMP_InputField>()?.Select();
                 foreach (var entry in go.GetComponents<EventTrigger>().SelectMany(t => t.triggers.ToList()))
                     if (entry.eventID == EventTriggerType.PointerClick) entry.callback.Invoke(pointer);
-                go.SendMessage("OnMouseUpAsButton");
+                if (Hit(go)) go.SendMessage("OnMouseUpAsButton");
                 return null;
             case "type":
                 var field = go.GetComponent<TMP_InputField>();
@@ -114,9 +114,13 @@ public class Player
             if (entry.eventID == type) entry.callback.Invoke(new PointerEventData { position = UnityEngine.Input.mousePosition });
     }
 
+    /// <summary>Mouse messages go, as Unity's raycast sends them, only to an object with an enabled 2D collider.</summary>
+    static bool Hit(GameObject go) => go.GetComponents<Collider2D>().Any(c => c.enabled);
+
     /// <summary>Mouse down on the object, moved to a point over the target's collider (none: empty space), up.</summary>
     void Drag(GameObject go, GameObject target, Vector3 to)
     {
+        if (!Hit(go)) return;
         UnityEngine.Input.mousePosition = go.transform.position;
         go.SendMessage("OnMouseDown");
         EngineHost.Frame();

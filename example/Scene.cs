@@ -445,6 +445,7 @@ public static class Scene
             g.drifters.Add(EngineHost.LoadAsset<DrifterScriptableObject>(name, d => { d.Icon = Sprite(name.ToLower()); d.Drifter = kind; d.Info = info; }));
         var drifter = Obj("Drifter", null);
         drifter.AddComponent<Image>();
+        drifter.AddComponent<BoxCollider2D>();
         g.drifterPrefab = drifter.AddComponent<DrifterController>();
         EngineHost.MakeAsset(drifter);
         // O mar está num espaço do mundo em que uma unidade vale 100 pixels do ecrã.
