@@ -59,6 +59,8 @@ public class Player
                 return null;
             case "click":
                 if (pointed != go) Point(go);
+                // Num frame, as mensagens do rato vêm antes do Update do EventSystem (botões, triggers).
+                if (Hit(go)) go.SendMessage("OnMouseUpAsButton");
                 var pointer = new PointerEventData { position = UnityEngine.Input.mousePosition };
                 foreach (var s in go.GetComponents<Selectable>())
                 {
@@ -69,7 +71,6 @@ public class Player
                 go.GetComponent<TMP_InputField>()?.Select();
                 foreach (var entry in go.GetComponents<EventTrigger>().SelectMany(t => t.triggers.ToList()))
                     if (entry.eventID == EventTriggerType.PointerClick) entry.callback.Invoke(pointer);
-                if (Hit(go)) go.SendMessage("OnMouseUpAsButton");
                 return null;
             case "type":
                 var field = go.GetComponent<TMP_InputField>();
