@@ -92,6 +92,7 @@ public class Player
                     foreach (var h in handlers) h.OnDrag(new PointerEventData { delta = new Vector2(Num(w[2]), Num(w[3])) });
                 }
                 else if (w.Length == 4) Drag(go, null, go.transform.position + new Vector3(Num(w[2]), Num(w[3])));
+                else if (Target(2) is not { activeInHierarchy: true }) return "não está no ecrã: " + w[2];
                 else Drag(go, Target(2), Target(2).transform.position);
                 return null;
         }
