@@ -180,10 +180,10 @@ public static class Scene
         Obj("CoverLock", cover.transform, 0, 0, false).AddComponent<Image>();
         EngineHost.MakeAsset(cover.gameObject);
 
-        var fullCover = Obj("FullCover", menu, -400, 0, false).AddComponent<Image>();
+        var blackout = Obj("MenuBlackout", menu, 0, 0, false);
+        var fullCover = Obj("FullCover", blackout.transform, -400, 0, false).AddComponent<Image>();
         Btn("ReadBookButton", fullCover.transform, library.Read, "Ler o livro");
         var backCover = BackCover("Cover", fullCover.transform, false);
-        var blackout = Obj("MenuBlackout", menu, 0, 0, false);
         Btn("LogoutButton", menu, library.LogOut, "Sair", 880, 480).gameObject.AddComponent<Image>();
 
         library.Books = new List<BookScriptableObject>(BuildBooks());
