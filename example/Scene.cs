@@ -134,7 +134,7 @@ public static class Scene
             ("registerCity", city), ("registerSchool", school), ("citiesDropdown", city), ("schoolsDropdown", school),
             ("termsAndConditions", terms), ("loginUI", login), ("registerUI", register), ("forgorPassEmail", forgotEmail),
             ("popupInternet", Popup(auth, "PopupInternet", "Sem ligação à internet.")),
-            ("popupConfirmEmail", Popup(auth, "PopupConfirmEmail", "Enviámos-te um e-mail: confirma-o para entrar.")),
+            ("popupConfirmEmail", Popup(auth, "PopupConfirmEmail", "Enviámos-te um e-mail: abre-o e segue a ligação que lá está.")),
             ("popupUnconfirmedEmail", Popup(auth, "PopupUnconfirmedEmail", "O teu e-mail ainda não foi confirmado.")),
             ("popupInvalidEmail", Popup(auth, "PopupInvalidEmail", "E-mail inválido ou desconhecido.")),
             ("popupInvalidPass", Popup(auth, "PopupInvalidPass", "A senha tem de ter pelo menos 6 caracteres.")),
