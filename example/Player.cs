@@ -21,6 +21,7 @@ public class Player
     Dictionary<GameObject, string> screen = new();
     Dictionary<GameObject, Transform> places = new();
     Dictionary<GameObject, string> labels = new();
+    Dictionary<GameObject, string[]> poses = new();
 
     public const string Help = "click NAME | point NAME | type NAME TEXT | choose NAME INDEX | slide NAME VALUE | key KEY... | " +
         "drag NAME TARGET | drag NAME DX DY | wait SECONDS | confirm EMAIL";
@@ -58,6 +59,8 @@ public class Player
                 return null;
             case "click":
                 if (pointed != go) Point(go);
+                // Num frame, as mensagens do rato vêm antes do Update do EventSystem (botões, triggers).
+                if (Hit(go)) go.SendMessage("OnMouseUpAsButton");
                 var pointer = new PointerEventData { position = UnityEngine.Input.mousePosition };
                 foreach (var s in go.GetComponents<Selectable>())
                 {
@@ -68,7 +71,6 @@ public class Player
                 go.GetComponent<TMP_InputField>()?.Select();
                 foreach (var entry in go.GetComponents<EventTrigger>().SelectMany(t => t.triggers.ToList()))
                     if (entry.eventID == EventTriggerType.PointerClick) entry.callback.Invoke(pointer);
-                go.SendMessage("OnMouseUpAsButton");
                 return null;
             case "type":
                 var field = go.GetComponent<TMP_InputField>();
@@ -90,6 +92,7 @@ public class Player
                     foreach (var h in handlers) h.OnDrag(new PointerEventData { delta = new Vector2(Num(w[2]), Num(w[3])) });
                 }
                 else if (w.Length == 4) Drag(go, null, go.transform.position + new Vector3(Num(w[2]), Num(w[3])));
+                else if (Target(2) is not { activeInHierarchy: true }) return "não está no ecrã: " + w[2];
                 else Drag(go, Target(2), Target(2).transform.position);
                 return null;
         }
@@ -113,9 +116,13 @@ public class Player
             if (entry.eventID == type) entry.callback.Invoke(new PointerEventData { position = UnityEngine.Input.mousePosition });
     }
 
+    /// <summary>Mouse messages go, as Unity's raycast sends them, only to an object with an enabled 2D collider.</summary>
+    static bool Hit(GameObject go) => go.GetComponents<Collider2D>().Any(c => c.enabled);
+
     /// <summary>Mouse down on the object, moved to a point over the target's collider (none: empty space), up.</summary>
     void Drag(GameObject go, GameObject target, Vector3 to)
     {
+        if (!Hit(go)) return;
         UnityEngine.Input.mousePosition = go.transform.position;
         go.SendMessage("OnMouseDown");
         EngineHost.Frame();
@@ -150,7 +157,7 @@ public class Player
         return all.FirstOrDefault(o => o.activeInHierarchy) ?? all.FirstOrDefault();
     }
 
-    /// <summary>What is on screen now against the last look: objects shown (+) and hidden (-), texts and states changed (~).</summary>
+    /// <summary>What is on screen now against the last look: objects shown (+) and hidden (-), texts, states and moves changed (~).</summary>
     public string Look()
     {
         var now = new Dictionary<GameObject, string>();
@@ -173,13 +180,24 @@ public class Player
                 sb.Append("+ ").Append(names[o]).AppendLine(state == "" ? "" : ": " + state);
             else if (isNew ? state != "" : before != state)
                 sb.Append(isNew ? "  " : "~ ").Append(names[o]).Append(": ").AppendLine(state == "" ? "(vazio)" : state);
+            if (poses.TryGetValue(o, out var was) && Pose(o).Except(was).Any())
+                sb.Append("~ ").Append(names[o]).Append(": ").AppendLine(string.Join(" ", Pose(o).Except(was)));
         }
         foreach (var o in now.Keys.Where(o => screen.ContainsKey(o) && places.GetValueOrDefault(o) != o.transform.parent))
             sb.Append("~ ").Append(names[o]).Append(": em ").AppendLine(names.GetValueOrDefault(o.transform.parent.gameObject));
         screen = now;
         places = now.Keys.ToDictionary(o => o, o => o.transform.parent);
         labels = names;
+        poses = now.Keys.ToDictionary(o => o, Pose);
         return sb.ToString();
+    }
+
+    /// <summary>Local position, scale and rotation, rounded as a player could tell them apart.</summary>
+    static string[] Pose(GameObject o)
+    {
+        var t = o.transform;
+        return new[] { $"posição ({(int)MathF.Round(t.localPosition.x)}, {(int)MathF.Round(t.localPosition.y)})",
+            FormattableString.Invariant($"escala ({t.localScale.x:0.##}, {t.localScale.y:0.##})"), $"rotação {(int)MathF.Round(t.localRotation.eulerAngles.z) % 360}°" };
     }
 
     static string ColorHex(Color32 c) => $"{c.r:X2}{c.g:X2}{c.b:X2}";
@@ -192,7 +210,7 @@ public class Player
             if (c is TMP_Text t && !string.IsNullOrEmpty(t.text)) parts.Add("\"" + Regex.Replace(t.text, "<(?!sprite)[^>]*>", "") + "\"");
             if (c is TMP_InputField f) parts.Add("[" + f.text + "]" + (f.isFocused ? " (foco)" : ""));
             if (c is Image i && i.sprite) parts.Add("imagem " + i.sprite.name);
-            if (c is Image k && ColorHex(k.color) != "FFFFFF") parts.Add("cor #" + ColorHex(k.color));
+            if (c is Graphic k && ColorHex(k.color) != "FFFFFF") parts.Add("cor #" + ColorHex(k.color));
             if (c is Image m && m.fillAmount < 1) parts.Add("preenchida " + m.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
             if (c is Button) parts.Add("botão");
             if (c is Toggle g) parts.Add(g.isOn ? "(ligado)" : "(desligado)");

@@ -134,7 +134,7 @@ public static class Scene
             ("registerCity", city), ("registerSchool", school), ("citiesDropdown", city), ("schoolsDropdown", school),
             ("termsAndConditions", terms), ("loginUI", login), ("registerUI", register), ("forgorPassEmail", forgotEmail),
             ("popupInternet", Popup(auth, "PopupInternet", "Sem ligação à internet.")),
-            ("popupConfirmEmail", Popup(auth, "PopupConfirmEmail", "Enviámos-te um e-mail: confirma-o para entrar.")),
+            ("popupConfirmEmail", Popup(auth, "PopupConfirmEmail", "Enviámos-te um e-mail: abre-o e segue a ligação que lá está.")),
             ("popupUnconfirmedEmail", Popup(auth, "PopupUnconfirmedEmail", "O teu e-mail ainda não foi confirmado.")),
             ("popupInvalidEmail", Popup(auth, "PopupInvalidEmail", "E-mail inválido ou desconhecido.")),
             ("popupInvalidPass", Popup(auth, "PopupInvalidPass", "A senha tem de ter pelo menos 6 caracteres.")),
@@ -180,10 +180,10 @@ public static class Scene
         Obj("CoverLock", cover.transform, 0, 0, false).AddComponent<Image>();
         EngineHost.MakeAsset(cover.gameObject);
 
-        var fullCover = Obj("FullCover", menu, -400, 0, false).AddComponent<Image>();
+        var blackout = Obj("MenuBlackout", menu, 0, 0, false);
+        var fullCover = Obj("FullCover", blackout.transform, -400, 0, false).AddComponent<Image>();
         Btn("ReadBookButton", fullCover.transform, library.Read, "Ler o livro");
         var backCover = BackCover("Cover", fullCover.transform, false);
-        var blackout = Obj("MenuBlackout", menu, 0, 0, false);
         Btn("LogoutButton", menu, library.LogOut, "Sair", 880, 480).gameObject.AddComponent<Image>();
 
         library.Books = new List<BookScriptableObject>(BuildBooks());
@@ -445,6 +445,7 @@ public static class Scene
             g.drifters.Add(EngineHost.LoadAsset<DrifterScriptableObject>(name, d => { d.Icon = Sprite(name.ToLower()); d.Drifter = kind; d.Info = info; }));
         var drifter = Obj("Drifter", null);
         drifter.AddComponent<Image>();
+        drifter.AddComponent<BoxCollider2D>();
         g.drifterPrefab = drifter.AddComponent<DrifterController>();
         EngineHost.MakeAsset(drifter);
         // O mar está num espaço do mundo em que uma unidade vale 100 pixels do ecrã.
