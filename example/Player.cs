@@ -180,8 +180,8 @@ public class Player
                 sb.Append("+ ").Append(names[o]).AppendLine(state == "" ? "" : ": " + state);
             else if (isNew ? state != "" : before != state)
                 sb.Append(isNew ? "  " : "~ ").Append(names[o]).Append(": ").AppendLine(state == "" ? "(vazio)" : state);
-            if (poses.TryGetValue(o, out var was) && Pose(o).Except(was).Any())
-                sb.Append("~ ").Append(names[o]).Append(": ").AppendLine(string.Join(" ", Pose(o).Except(was)));
+            if (poses.TryGetValue(o, out var was) && Pose(o).Except(was).ToList() is { Count: > 0 } moved)
+                sb.Append("~ ").Append(names[o]).Append(": ").AppendLine(string.Join(" ", moved));
         }
         foreach (var o in now.Keys.Where(o => screen.ContainsKey(o) && places.GetValueOrDefault(o) != o.transform.parent))
             sb.Append("~ ").Append(names[o]).Append(": em ").AppendLine(names.GetValueOrDefault(o.transform.parent.gameObject));
