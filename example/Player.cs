@@ -122,6 +122,7 @@ public class Player
     /// <summary>Mouse down on the object, moved to a point over the target's collider (none: empty space), up.</summary>
     void Drag(GameObject go, GameObject target, Vector3 to)
     {
+        UnityEngine.Input.mousePosition = to; // with no collider the pointer still ends there
         if (!Hit(go)) return;
         UnityEngine.Input.mousePosition = go.transform.position;
         go.SendMessage("OnMouseDown");

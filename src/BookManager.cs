@@ -79,7 +79,8 @@ public class BookManager : MonoBehaviour
         Title = newBook.Title;
         FrontCover = newBook.FrontCover;
 
-        Pages.Clear(); // Limpa as páginas e jogos de um livro que não foi fechado
+        StopAllCoroutines(); // Limpa a espera de leitura, as páginas e os jogos de um livro que não foi fechado
+        Pages.Clear();
         for (int i = 0; i < 3; i++)
         {
             if (Games[i] != null) Destroy(Games[i].gameObject);

@@ -55,6 +55,11 @@ public class Books : Fx
         Read(2);
         Do("click NextButton");
         True(Sprite("Page") == "o_fundo_do_mar_p1" && Fo<Atividades>() == null); // the powered-off book is gone
+        Do("click PowerButton"); // during the page's reading wait
+        Until(() => Can("PowerButton"), 3);
+        Read(1);
+        Do("wait 3", "click NextButton");
+        True(!Logged("Exception") && Sprite("Page") == "um_dia_na_praia_p1" && Can("NextButton"));
     }
 
     [Fact]

@@ -113,8 +113,7 @@ public class Ui : Fx
         Do("click RegisterButton", "click TermsText");
         True(Logged("OpenURL: https://termos.example/condicoes"));
         lock (EngineHost.Log) EngineHost.Log.Clear();
-        Input.mousePosition = new Vector3(690, 240); // over "Aceito"
-        Do("click TermsText");
+        Do("drag TermsText -250 0", "click TermsText"); // over "Aceito"
         False(Logged("OpenURL"));
     }
 
