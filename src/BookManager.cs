@@ -79,7 +79,7 @@ public class BookManager : MonoBehaviour
         Title = newBook.Title;
         FrontCover = newBook.FrontCover;
 
-        StopAllCoroutines(); // Limpa a espera de leitura, as páginas e os jogos de um livro que não foi fechado
+        StopAllCoroutines(); // Termina a espera de leitura e limpa as páginas e os jogos de um livro que não foi fechado
         Pages.Clear();
         for (int i = 0; i < 3; i++)
         {
