@@ -26,7 +26,8 @@ public class Atividades : UniversalGameManager
         for (int i = 0; i < 8; i++){
             words_list.Add((Activities)i);
         }
-        words_list = words_list.OrderBy(item => new System.Random().Next()).ToList();
+        var rnd = new System.Random();
+        words_list = words_list.OrderBy(item => rnd.Next()).ToList();
         List<ActivityMover> ws = GetComponentsInChildren<ActivityMover>().ToList();
         for (int i = 0; i < ws.Count; i++){
             ws[i].cam = cam;
@@ -38,7 +39,7 @@ public class Atividades : UniversalGameManager
         for (int i = 0; i < 4; i++){
             words_list.Add((Activities)(i + 8));
         }
-        words_list = words_list.OrderBy(item => new System.Random().Next()).ToList();
+        words_list = words_list.OrderBy(item => rnd.Next()).ToList();
         for (int i = 0; i < spaces.childCount; i++){
             Variables.Object(spaces.GetChild(i).GetComponentInChildren<Variables>()).Set("activity", words_list[i]);
             spaces.GetChild(i).GetComponentInChildren<TMP_Text>().text = "<sprite=" + (int)words_list[i] + ">";

@@ -118,7 +118,7 @@ public class AudioManager : MonoBehaviour
             muteMusicBtn.gameObject.SetActive(false);
             unmuteMusicBtn.gameObject.SetActive(true);
 
-            UpdateVolume(currentExclusive.src, currentExclusive.volume);
+            foreach (Sound sound in sounds) UpdateVolume(sound.src, sound.volume); // Silencia todos os sons, não só o exclusivo
 
             return;
         }
@@ -129,7 +129,7 @@ public class AudioManager : MonoBehaviour
         muteMusicBtn.gameObject.SetActive(true);
         unmuteMusicBtn.gameObject.SetActive(false);
 
-        UpdateVolume(currentExclusive.src, currentExclusive.volume);
+        foreach (Sound sound in sounds) UpdateVolume(sound.src, sound.volume);
     }
 
     /// <summary>

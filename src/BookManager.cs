@@ -131,6 +131,7 @@ public class BookManager : MonoBehaviour
         skip = false;
         proceed.SetActive(false);
 
+        StopAllCoroutines(); // Termina a espera de leitura da página que se deixa
         audioManager.StopAll();
 
         if (index >= numPages)

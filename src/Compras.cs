@@ -20,6 +20,7 @@ public class Compras : UniversalGameManager
     public TMP_Text clock;
     public TMP_Text scoreboard;
     private OptionsManager optionsManager;
+    private Coroutine clockRoutine;
 
     public List<Sprite> seafoods = new List<Sprite>();
     public List<Sprite> meats = new List<Sprite>();
@@ -38,7 +39,7 @@ public class Compras : UniversalGameManager
         score = 0;
         scoreboard.text = score.ToString();
         AssignValues();
-        StartCoroutine(Clock());
+        clockRoutine = StartCoroutine(Clock());
     }
 
     private void AssignValues(){
@@ -80,7 +81,7 @@ public class Compras : UniversalGameManager
         score = Mathf.Clamp(score, 0, maxScore);
         scoreboard.text = score.ToString();
         if (score >= maxScore){
-            StopCoroutine(Clock());
+            StopCoroutine(clockRoutine);
             WinGame();
         }
         else{
@@ -89,7 +90,7 @@ public class Compras : UniversalGameManager
     }
 
     IEnumerator Clock(){
-        while (internalClock >= 0){
+        while (internalClock > 0){
             if (optionsManager.state != Options.Closed || !content.activeInHierarchy){
                 yield return null;
             }

@@ -703,9 +703,9 @@ public class FirebaseManager : MonoBehaviour
                         {
 
                             int pagActual = Convert.ToInt32(snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("Páginas").Value);
-                            bool wordSearch = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value).ToString() == true.ToString());
-                            bool puzzle = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value).ToString() == true.ToString());
-                            bool memory = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value).ToString() == true.ToString());
+                            bool wordSearch = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
+                            bool puzzle = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
+                            bool memory = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
 
                             library.BooksProgress.Add(new BooksProgress(pagActual, wordSearch, puzzle, memory));
                         }
@@ -769,9 +769,9 @@ public class FirebaseManager : MonoBehaviour
                         {
 
                             int pagActual = Convert.ToInt32(snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("Páginas").Value);
-                            bool wordSearch = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value).ToString() == true.ToString());
-                            bool puzzle = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value).ToString() == true.ToString());
-                            bool memory = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value).ToString() == true.ToString());
+                            bool wordSearch = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
+                            bool puzzle = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
+                            bool memory = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
                             library.BooksProgress.Add(new BooksProgress(pagActual, wordSearch, puzzle, memory));
                         }
                         else
@@ -897,6 +897,7 @@ public class FirebaseManager : MonoBehaviour
     #endregion
     private void OnDestroy()
     {
+        FirebaseDatabase.DefaultInstance.GetReference(".info/connected").ValueChanged -= HandleConnectedChanged; // Deixa de receber o estado da ligação
         OnSignOutButtonClick(); //termina a sessão caso seja feito transição de cena (Ao clicar no botão "X", por exemplo...)
         if (user == null && auth.CurrentUser == null)
         {

@@ -319,9 +319,9 @@ public class Library : MonoBehaviour
         clickBook.callback.RemoveAllListeners();
         clickBook.callback.AddListener((eventData) =>
         {
-            PointerClick(currBook, currProgress, true);
+            PointerClick(Books[index], this.BooksProgress[index], true); //O livro desta capa, não o que estiver aberto quando se clica.
         });
-        eventTriggerBook.triggers.Add(clickBook);
+        eventTriggerBook.triggers[eventTriggerBook.triggers.Count - 1] = clickBook; //Substitui o clique que abre o livro, gerado por último.
         backCover.CalculateProgress(currBook.Games, currProgress.readPages, currBook.Pages.Count);//Calcula quantos por centos da backcover esta sendo dependendo do progresso é preenchido
         firebase.UpdatePageNumberToFirebase(title, newProgress.readPages);
         for (int i = 0; i < 3; i++)

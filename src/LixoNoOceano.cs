@@ -26,6 +26,7 @@ public class LixoNoOceano : UniversalGameManager
     public GameObject info;
     public GameObject blur;
     private DrifterController currDrifter;
+    private Coroutine spawnRoutine, clockRoutine;
 
     private List<DrifterScriptableObject> trashInfoRead = new List<DrifterScriptableObject>();
 
@@ -53,8 +54,8 @@ public class LixoNoOceano : UniversalGameManager
         for (int i = auxList.Length - 1; i >= 0; i--){
             Destroy(auxList[i].gameObject);
         }
-        StartCoroutine(Spawn());
-        StartCoroutine(Clock());
+        spawnRoutine = StartCoroutine(Spawn());
+        clockRoutine = StartCoroutine(Clock());
     }
 
     IEnumerator Spawn(){
@@ -102,15 +103,15 @@ public class LixoNoOceano : UniversalGameManager
             score = Mathf.Clamp(score, 0, maxScore);
             scoreboard.text = score.ToString();
             if (score >= maxScore){
-                StopCoroutine(Spawn());
-                StopCoroutine(Clock());
+                StopCoroutine(spawnRoutine);
+                StopCoroutine(clockRoutine);
                 WinGame();
             }
         }        
     }
 
     IEnumerator Clock(){
-        while (internalClock >= 0){
+        while (internalClock > 0){
             if (zaWarudo || optionsManager.state != Options.Closed || !content.activeInHierarchy){
                 yield return null;
             }
@@ -121,7 +122,7 @@ public class LixoNoOceano : UniversalGameManager
             }
         }
         LoseGame();
-        StopCoroutine(Spawn());
+        StopCoroutine(spawnRoutine);
         StopCoroutine(Clock());
     }
     #endregion

@@ -17,7 +17,7 @@ public class Onboarding : MonoBehaviour
     {
         for (int i = 0; i < boards.Count; i++)
         {
-            if (boards[i].narration.name == string.Empty) boards[i].narration.name = boards[i].narration.clip.name;
+            if (boards[i].narration.name == string.Empty && boards[i].narration.clip != null) boards[i].narration.name = boards[i].narration.clip.name;
             if (boards[i].narration.volume == 0) boards[i].narration.volume = 0.25f;
             if (boards[i].narration.pitch == 0) boards[i].narration.pitch = 1;
         }

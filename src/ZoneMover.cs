@@ -61,6 +61,7 @@ public class ZoneMover : MonoBehaviour
 
     #region Reset Management
     public void Reset(){
+        if (!this_Transform) return; // O editor chama o Reset antes do Awake
         holder = null;
         this_Transform.SetParent(origPar, false);
         this_Transform.position = origPos;

@@ -57,10 +57,10 @@ public class Auth : Fx
     [Fact]
     public void G3_login_reads_progress_and_time()
     {
-        LoggedIn(3, () => Progress(Books[0], 2, true, false, true));
+        LoggedIn(3, () => { Progress(Books[0], 2, true, false, true); Set(U + Uid + "/" + Books[1] + "/Páginas", 1); }); // no games saved for book 2
         True(!On("AuthCanvas") && On("Onboarding")); // play time under 10
         var p = Lib.BooksProgress;
-        Equal((4, 2, 0, 4), (p.Count, p[0].readPages, p[1].readPages, Lib.covers.Count));
+        Equal((4, 2, 1, 4), (p.Count, p[0].readPages, p[1].readPages, Lib.covers.Count));
         Equal(new[] { true, false, true }, p[0].games);
         var fm = Fo<FirebaseManager>();
         Equal(3, fm.time);

@@ -40,6 +40,8 @@ public class Books : Fx
     public void G9_cover_click_shows_book_and_tablet()
     {
         LoggedIn(100, () => Progress(Books[0], 4, true, true, false));
+        var entries = Lib.covers[0].GetComponent<UnityEngine.EventSystems.EventTrigger>().triggers;
+        int count = entries.Count;
         Do("click CoverPrefab(Clone)#1");
         Equal(("um_dia_na_praia_capa_inteira", "Atividades na Praia", "Pág. 2"), (Sprite("FullCover"), Txt("CoverGame1Name"), Txt("CoverGame1Page")));
         Equal(("feito", "por_fazer", "80%", "medalha_prata"), (Sprite("CoverGame2Status"), Sprite("CoverGame3Status"), Txt("CoverProgressText"), Sprite("CoverMedal")));
@@ -60,6 +62,7 @@ public class Books : Fx
         Read(1);
         Do("wait 3", "click NextButton");
         True(!Logged("Exception") && Sprite("Page") == "um_dia_na_praia_p1" && Can("NextButton"));
+        Equal(count, entries.Count); // each click opens the book once
     }
 
     [Fact]
@@ -72,7 +75,9 @@ public class Books : Fx
         False(Logged("Exception"));
         Do("click ReadBookButton");
         False(Can("PrevButton"));
-        Do("click NextButton");
+        Do("click NextButton", "click PrevButton", "wait 0.2"); // back to the cover during the reading wait
+        False(Logged("Exception"));
+        Do("click NextButton", "click PrevButton", "click NextButton"); // back to the page during its wait
         Equal(("1", "2"), (Txt("LeftPageNum"), Txt("RightPageNum")));
         StartsWith("desativado", Do("click NextButton"));
         Until(() => Can("NextButton"), 1);

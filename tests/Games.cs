@@ -40,9 +40,9 @@ public class Games : Fx
         Buy(SeaMeat.seafood);
         True(On("GameWin") && g.isDone);
         Do("click WinCloseButton", "click GameButton", "click OptionsButton");
-        g.timer = 1;
+        g.timer = 2;
         Do("click IntroPlayButton", "wait 1.6");
-        Equal(("0:00", false), (Txt("ComprasClock"), On("GameLose"))); // paused while the options are open
+        Equal(("0:01", false), (Txt("ComprasClock"), On("GameLose"))); // paused while the options are open
         Do("click OptionsButton");
         Until(() => On("GameLose"), 2);
         Equal(g.onLose, Txt("LoseBody"));
@@ -125,6 +125,9 @@ public class Games : Fx
             if (On("LixoInfo")) Do("click LixoInfoButton");
         }
         True(g.isDone);
+        int drifting = g.spawners.Sum(s => s.childCount);
+        Do("wait 2");
+        Equal(drifting, g.spawners.Sum(s => s.childCount)); // no spawning after the win
         Do("click WinCloseButton", "click GameButton");
         g.timer = 0;
         Do("click IntroPlayButton");

@@ -50,6 +50,11 @@ public class Ui : Fx
         Equal((0.5f, true, false), (music.volume, On("MuteButton"), On("UnmuteButton")));
         Do("click StopMusicButton");
         False(music.isPlaying);
+        a.ExclusivePlay("Clique");
+        a.Play("Musica");
+        Do("click MuteButton");
+        Equal(0f, music.volume); // not only the exclusive sound
+        Do("click UnmuteButton", "click StopMusicButton");
         a.Play("Buzina");
         a.ExclusivePlay("Buzina");
         a.Stop("Buzina");
