@@ -703,11 +703,11 @@ public class FirebaseManager : MonoBehaviour
                         {
 
                             int pagActual = Convert.ToInt32(snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("Páginas").Value);
-                            bool wordSearch = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
-                            bool puzzle = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
-                            bool memory = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
+                            bool game0 = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
+                            bool game1 = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
+                            bool game2 = ((snapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
 
-                            library.BooksProgress.Add(new BooksProgress(pagActual, wordSearch, puzzle, memory));
+                            library.BooksProgress.Add(new BooksProgress(pagActual, game0, game1, game2));
                         }
                         else
                         {
@@ -769,10 +769,10 @@ public class FirebaseManager : MonoBehaviour
                         {
 
                             int pagActual = Convert.ToInt32(snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("Páginas").Value);
-                            bool wordSearch = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
-                            bool puzzle = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
-                            bool memory = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
-                            library.BooksProgress.Add(new BooksProgress(pagActual, wordSearch, puzzle, memory));
+                            bool game0 = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
+                            bool game1 = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
+                            bool game2 = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
+                            library.BooksProgress.Add(new BooksProgress(pagActual, game0, game1, game2));
                         }
                         else
                         {
