@@ -732,21 +732,21 @@ public class FirebaseManager : MonoBehaviour
             {
                 DataSnapshot snapshot = DBTask.Result;
 
-                foreach (DataSnapshot c in snapshot.Children)
+                foreach (DataSnapshot city in snapshot.Children)
                 {
 
-                    foreach (DataSnapshot t in c.Children)
+                    foreach (DataSnapshot school in city.Children)
                     {
-                        if (t.HasChild(auth.CurrentUser.UserId)) //// Se o utilizador atual tiver um filho com o ID da conta designado
+                        if (school.HasChild(auth.CurrentUser.UserId)) //// Se o utilizador atual tiver um filho com o ID da conta designado
                         {
 
-                            userCity = c.Key;
-                            userSchool = t.Key;
+                            userCity = city.Key;
+                            userSchool = school.Key;
                         }
                     }
                 }
-                DataSnapshot snapshot2 = snapshot.Child(userCity).Child(userSchool);
-                if (!snapshot2.HasChild(auth.CurrentUser.UserId)) //Caso o snapshot não obtenha a informação pretendida, guarda a lista e o tempo zerados
+                DataSnapshot schoolSnapshot = snapshot.Child(userCity).Child(userSchool);
+                if (!schoolSnapshot.HasChild(auth.CurrentUser.UserId)) //Caso o snapshot não obtenha a informação pretendida, guarda a lista e o tempo zerados
                 {
                     time = 0;
                     for (int i = 0; i < library.Books.Count; i++)
@@ -759,19 +759,19 @@ public class FirebaseManager : MonoBehaviour
                 {
                     // guarda a informação carregada na lista e pede confirmação para informar que a informação foi carregada com sucesso
 
-                    time = Convert.ToInt32((snapshot2.Child(auth.CurrentUser.UserId).Child("Tempo de jogo")).Value);
+                    time = Convert.ToInt32((schoolSnapshot.Child(auth.CurrentUser.UserId).Child("Tempo de jogo")).Value);
 
 
                     for (int i = 0; i < library.Books.Count; i++)
                     {
 
-                        if (snapshot2.Child(auth.CurrentUser.UserId).HasChild(library.Books[i].name))
+                        if (schoolSnapshot.Child(auth.CurrentUser.UserId).HasChild(library.Books[i].name))
                         {
 
-                            int pagActual = Convert.ToInt32(snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("Páginas").Value);
-                            bool game0 = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
-                            bool game1 = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
-                            bool game2 = ((snapshot2.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
+                            int pagActual = Convert.ToInt32(schoolSnapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("Páginas").Value);
+                            bool game0 = ((schoolSnapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("0").Value)?.ToString() == true.ToString());
+                            bool game1 = ((schoolSnapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("1").Value)?.ToString() == true.ToString());
+                            bool game2 = ((schoolSnapshot.Child(auth.CurrentUser.UserId).Child(library.Books[i].name).Child("2").Value)?.ToString() == true.ToString());
                             library.BooksProgress.Add(new BooksProgress(pagActual, game0, game1, game2));
                         }
                         else
