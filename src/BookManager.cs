@@ -26,7 +26,7 @@ public class Page
 public class BookManager : MonoBehaviour
 {
     [Header("Book Imports")]
-    private new string Title;
+    private string Title;
     private Sprite FrontCover;
     List<Page> Pages = new ();
     private UniversalGameManager[] Games = new UniversalGameManager[3];

@@ -5,7 +5,7 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "New Book", menuName = "Book")]
 public class BookScriptableObject : ScriptableObject
 {
-    public new string Title;
+    public string Title;
     public List<Page> Pages = new();
     public Sprite FrontCover;
     public Sprite FullCover;
